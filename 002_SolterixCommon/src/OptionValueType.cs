@@ -1,0 +1,9 @@
+namespace Solterix.Common
+{
+	public enum OptionValueType
+	{
+		None,
+		Optional,
+		Required,
+	}
+}
