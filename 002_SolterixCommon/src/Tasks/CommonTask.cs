@@ -40,7 +40,7 @@ namespace Solterix.Common.Tasks
 
 			task.ContinueWith((ant) =>
 				{
-					var canceled = false;
+					var canceled = ant.IsCanceled;
 					if (ant.Exception != null)
 					{
 						canceled = ant.Exception.InnerException is System.OperationCanceledException;
