@@ -37,6 +37,9 @@ namespace Tests
             signedXml.LoadXml((XmlElement)doc.GetElementsByTagName("Signature")[0]);
             Assert.True(signedXml.CheckSignature(cert, true));
 
+            signer.Load(filename);
+            Assert.True(signer.VerifyXml());
+
             var publicOnly = X509CertificateLoader.LoadCertificate(cert.RawData);
             Assert.Throws<ArgumentException>(() => new XmlSigner(TempPfx(publicOnly), "secret"));
         }

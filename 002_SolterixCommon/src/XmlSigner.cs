@@ -137,7 +137,7 @@ namespace Solterix.Common
             SignedXml signedXml = new SignedXml(xmlDoc);
 
             // Find the "Signature" node and select it in the signedXml object
-            XmlNodeList nodeList = xmlDoc.GetElementsByTagName("ds:Signature");
+            XmlNodeList nodeList = xmlDoc.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl);
             if (nodeList.Count <= 0)
             {
                 throw new CryptographicException("Verification failed: No Signature was found in the document.");
