@@ -21,7 +21,7 @@ namespace Tests
             probe.Stop();
 
             server = new PortalServer(port, XDocument.Parse(
-                "<Appliances><Appliance ID='7'><CissResponse ChallengeID='a'>first</CissResponse>" +
+                "<Appliances><Appliance ID='7'><CissResponse ChallengeID='a+1'>first</CissResponse>" +
                 "<CissResponse ChallengeID='b'>second</CissResponse></Appliance></Appliances>"));
             server.Start();
             portal = new PortalInterface("serial", "build") { Proxy = new WebProxy("http://127.0.0.1:" + port) };
@@ -36,7 +36,7 @@ namespace Tests
         public void GetsAndDeletesCissResponses()
         {
             Assert.Equal(new[] { "first", "second" }, portal.GetCissResponses(7));
-            portal.DeleteCissResponses(7, new[] { "a" });
+            portal.DeleteCissResponses(7, new[] { "a+1" });
             Assert.Equal(new[] { "second" }, portal.GetCissResponses(7));
         }
 

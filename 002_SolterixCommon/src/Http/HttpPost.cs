@@ -64,7 +64,7 @@ namespace Solterix.Common.Http
                 string postData = "";
                 foreach (var item in postParamCollection)
                 {
-                    postData = postData + item.Paramter + "=" + item.Value + "&";
+                    postData = postData + WebUtility.UrlEncode(item.Paramter) + "=" + WebUtility.UrlEncode(item.Value) + "&";
                 }
 
                 Byte[] databuffer;
