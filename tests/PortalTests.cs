@@ -1,5 +1,6 @@
 using System;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Xml.Linq;
 using PortalStub;
@@ -24,6 +25,9 @@ namespace Tests
                 "<Appliances><Appliance ID='7'><CissResponse ChallengeID='a+1'>first</CissResponse>" +
                 "<CissResponse ChallengeID='b'>second</CissResponse></Appliance></Appliances>"));
             server.Start();
+            // trust the stand-in's own certificate, and keep the default checks for every other
+            ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, errors) =>
+                errors == SslPolicyErrors.None || cert.GetCertHashString() == server.Certificate.GetCertHashString();
             portal = new PortalInterface("serial", "build") { Proxy = new WebProxy("http://127.0.0.1:" + port) };
         }
 

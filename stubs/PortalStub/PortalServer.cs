@@ -1,11 +1,17 @@
 // Stand-in for the vendor's portal server, which can't be had here. PortalInterface reaches it through its
-// Proxy setting. It answers GetCissResponses and DeleteCissResponses from an XML data file held in memory for
-// the run (appliances by ID, each with its CISS responses and the challenge ID each answers), and checks
-// neither the Serial nor the Build that it is sent.
+// Proxy setting: its https request arrives as a proxy CONNECT, and the stand-in itself ends the tunnel's TLS with a
+// self-signed certificate made at start (Certificate; Main prints its thumbprint), which the caller must trust.
+// It answers GetCissResponses and DeleteCissResponses from an XML data file held in memory for the run (appliances
+// by ID, each with its CISS responses and the challenge ID each answers), and checks neither the Serial nor the
+// Build that it is sent.
 using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
@@ -14,20 +20,25 @@ namespace PortalStub
 {
     public class PortalServer
     {
-        private readonly HttpListener listener = new HttpListener();
+        private readonly TcpListener listener;
         private readonly XDocument data;
+
+        public X509Certificate2 Certificate { get; private set; }
 
         public PortalServer(int port, XDocument data)
         {
             this.data = data;
-            // the Host header is the portal's, so only a wildcard host takes the proxied request
-            this.listener.Prefixes.Add("http://*:" + port + "/");
+            this.listener = new TcpListener(IPAddress.Loopback, port);
+            var request = new CertificateRequest("CN=PortalStub", RSA.Create(2048), HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+            this.Certificate = request.CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddYears(1));
         }
 
         public static void Main(string[] args)
         {
-            new PortalServer(int.Parse(args[0]), XDocument.Load(args[1])).Start();
-            Console.WriteLine("Portal stand-in listening on port " + args[0] + "; Ctrl+C stops it.");
+            var server = new PortalServer(int.Parse(args[0]), XDocument.Load(args[1]));
+            server.Start();
+            Console.WriteLine("Portal stand-in listening on port " + args[0] + "; certificate thumbprint " +
+                server.Certificate.GetCertHashString() + "; Ctrl+C stops it.");
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -39,41 +50,86 @@ namespace PortalStub
 
         public void Stop()
         {
-            listener.Close();
+            listener.Stop();
         }
 
         private void Serve()
         {
             while (true)
             {
-                HttpListenerContext context;
+                TcpClient client;
                 try
                 {
-                    context = listener.GetContext();
+                    client = listener.AcceptTcpClient();
                 }
                 catch (Exception)
                 {
                     return; // stopped
                 }
 
-                XElement answer;
                 try
                 {
-                    using (var reader = new StreamReader(context.Request.InputStream))
+                    using (client)
+                    using (var tls = new SslStream(client.GetStream()))
                     {
-                        answer = Answer(XDocument.Parse(FormField(reader.ReadToEnd(), "XMLData")).Root);
+                        if (!ReadHead(client.GetStream()).StartsWith("CONNECT "))
+                        {
+                            Write(client.GetStream(), "HTTP/1.1 405 Method Not Allowed\r\nContent-Length: 0\r\n\r\n");
+                            continue;
+                        }
+                        Write(client.GetStream(), "HTTP/1.1 200 Connection established\r\n\r\n");
+                        tls.AuthenticateAsServer(Certificate);
+
+                        XElement answer;
+                        try
+                        {
+                            answer = Answer(XDocument.Parse(FormField(ReadBody(tls), "XMLData")).Root);
+                        }
+                        catch (Exception ex)
+                        {
+                            answer = Result(400, "Bad request: " + ex.Message);
+                        }
+
+                        var body = answer.ToString();
+                        Write(tls, "HTTP/1.1 200 OK\r\nContent-Type: text/xml; charset=utf-8\r\nContent-Length: " +
+                            Encoding.UTF8.GetByteCount(body) + "\r\nConnection: close\r\n\r\n" + body);
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    answer = Result(400, "Bad request: " + ex.Message);
+                    // the caller dropped the connection or refused the certificate
                 }
-
-                var bytes = Encoding.UTF8.GetBytes(answer.ToString());
-                context.Response.ContentType = "text/xml; charset=utf-8";
-                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                context.Response.Close();
             }
+        }
+
+        private static string ReadHead(Stream stream)
+        {
+            var head = new StringBuilder();
+            while (!head.ToString().EndsWith("\r\n\r\n"))
+            {
+                var b = stream.ReadByte();
+                if (b < 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                head.Append((char)b);
+            }
+            return head.ToString();
+        }
+
+        private static string ReadBody(Stream stream)
+        {
+            var length = ReadHead(stream).Split("\r\n").Where(h => h.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                .Select(h => int.Parse(h.Substring("Content-Length:".Length))).Single();
+            var body = new byte[length];
+            stream.ReadExactly(body, 0, length);
+            return Encoding.UTF8.GetString(body);
+        }
+
+        private static void Write(Stream stream, string text)
+        {
+            var bytes = Encoding.UTF8.GetBytes(text);
+            stream.Write(bytes, 0, bytes.Length);
         }
 
         private static string FormField(string body, string name)

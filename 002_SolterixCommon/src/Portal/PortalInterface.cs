@@ -8,7 +8,7 @@ namespace Solterix.Common.Portal
 {
     public class PortalInterface
     {
-        private const string API_URL = "http://pi.vendor.example/api.php";
+        private const string API_URL = "https://pi.vendor.example/api.php";
 
 
         public string SerialNumber { get; set; }
