@@ -72,22 +72,18 @@ namespace Solterix.Common.Http
 
                 //Close off the request buffer
                 wrqPostRequest.ContentLength = databuffer.Length;
-                Stream str = wrqPostRequest.GetRequestStream();
-                str.Write(databuffer, 0, databuffer.Length);
-                str.Close();
+                using (Stream str = wrqPostRequest.GetRequestStream())
+                {
+                    str.Write(databuffer, 0, databuffer.Length);
+                }
 
-                //Obtain the response
-                WebResponse wrsResponse = wrqPostRequest.GetResponse();
-                var spr = new StreamReader(wrsResponse.GetResponseStream());
-                string htmlResponse = spr.ReadToEnd();
-
-
-                //Close off the response and the reader
-                wrsResponse.Close();
-                spr.Close();
-
-                //Return the response
-                return htmlResponse;
+                //Obtain the response; the response and the reader are closed off, also on an error
+                using (WebResponse wrsResponse = wrqPostRequest.GetResponse())
+                using (var spr = new StreamReader(wrsResponse.GetResponseStream()))
+                {
+                    //Return the response
+                    return spr.ReadToEnd();
+                }
             }
 
             catch (Exception ex)
