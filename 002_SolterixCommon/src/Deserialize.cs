@@ -14,7 +14,7 @@ namespace Solterix.Common
 
 		public static T FromXmlString<T>(string xml)
 		{
-			// ToXmlString's text starts with the UTF-8 byte-order mark, which a StringReader refuses
+			// read as UTF-8 bytes, so a text that still starts with a byte-order mark loads too
 			using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
 			{
 				return FromXmlStream<T>(stream);

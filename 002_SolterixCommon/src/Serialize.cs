@@ -28,7 +28,7 @@ namespace Solterix.Common
 			using (var stream = new MemoryStream())
 			{
 				ToXmlStream(obj, stream);
-				return System.Text.Encoding.UTF8.GetString(stream.ToArray());
+				return System.Text.Encoding.UTF8.GetString(stream.ToArray()).TrimStart('\uFEFF');
 			}
 		}
 
