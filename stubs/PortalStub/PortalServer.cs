@@ -70,14 +70,15 @@ namespace PortalStub
                 try
                 {
                     using (client)
-                    using (var tls = new SslStream(client.GetStream()))
+                    using (var plain = client.GetStream())
+                    using (var tls = new SslStream(plain))
                     {
-                        if (!ReadHead(client.GetStream()).StartsWith("CONNECT "))
+                        if (!ReadHead(plain).StartsWith("CONNECT "))
                         {
-                            Write(client.GetStream(), "HTTP/1.1 405 Method Not Allowed\r\nContent-Length: 0\r\n\r\n");
+                            Write(plain, "HTTP/1.1 405 Method Not Allowed\r\nContent-Length: 0\r\n\r\n");
                             continue;
                         }
-                        Write(client.GetStream(), "HTTP/1.1 200 Connection established\r\n\r\n");
+                        Write(plain, "HTTP/1.1 200 Connection established\r\n\r\n");
                         tls.AuthenticateAsServer(Certificate);
 
                         XElement answer;
