@@ -32,7 +32,7 @@ namespace Solterix.Common.Text
 
         public static string WriteCSV(List<string> dataList, char delimiter = ',')
         {
-            string[] modifiedData = dataList.Select(c => c.Contains(delimiter) ? c.Replace(delimiter.ToString(), @"\" + delimiter.ToString() + @"") : c).ToArray();
+            string[] modifiedData = dataList.Select(c => c.Contains(delimiter) ? c.Replace(delimiter.ToString(), @"\" + delimiter.ToString()) : c).ToArray();
             return String.Join(delimiter.ToString(), modifiedData);
         }
     }
