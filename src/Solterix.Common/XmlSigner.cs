@@ -30,10 +30,8 @@ namespace Solterix.Common
             if(password != null)
             {
                 certColl.Import(certificate, password, X509KeyStorageFlags.PersistKeySet);
-                var enumerator = certColl.GetEnumerator();
-                while (enumerator.MoveNext())
+                foreach (var curr in certColl)
                 {
-                    var curr = enumerator.Current;
                     if (curr.PrivateKey != null)
                     {
                         cert = curr;
@@ -147,7 +145,7 @@ namespace Solterix.Common
                 throw new CryptographicException("Verification failed: More that one signature was found for the document.");
             }
 
-            signedXml.LoadXml(((XmlElement)nodeList[0]));
+            signedXml.LoadXml((XmlElement)nodeList[0]);
 
             // Check the signature and return the result.
             return signedXml.CheckSignature(cert, true);
